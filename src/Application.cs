@@ -11,6 +11,8 @@ using DorreRel.Models;
 using DorreRel.Views;
 using DorreRel.ViewModels;
 
+[assembly: BootstrapperApplication(typeof(DorreRel.Application))]
+
 namespace DorreRel
 {
     /// <summary>

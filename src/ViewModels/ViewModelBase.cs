@@ -37,10 +37,10 @@ namespace DorreRel.ViewModels {
 
         /// <summary>
         /// The command switches to the page from viewModelGetter first, then runs action. Either
-        /// may be null.
+        /// may be null, and an omitted action or condition is null.
         /// </summary>
-        protected DelegateCommand CreateCommand(MainViewModel model, ViewModelGetter viewModelGetter, Action action
-            , Func<bool> condition) {
+        protected DelegateCommand CreateCommand(MainViewModel model, ViewModelGetter viewModelGetter, Action action = null
+            , Func<bool> condition = null) {
             return new DelegateCommand(() => {
                 // A false condition makes the command do nothing, without an error.
                 if (condition == null || condition()) {
