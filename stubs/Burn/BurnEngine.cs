@@ -27,9 +27,20 @@ namespace Burn
         private int exitCode;
 
         /// <summary>
-        /// Receives the engine's answers. It is set once the factory has created the BA.
+        /// Receives the engine's answers. It is set by CreateApplication.
         /// </summary>
-        public IBootstrapperApplication Application { get; set; }
+        public IBootstrapperApplication Application { get; private set; }
+
+        /// <summary>
+        /// Creates the BA as Burn's managed host does: the factory finds it through the host
+        /// section of this program's config file.
+        /// </summary>
+        public IBootstrapperApplication CreateApplication()
+        {
+            var command = new Command();
+            Application = new BootstrapperApplicationFactory().Create(this, ref command);
+            return Application;
+        }
 
         public void SetVariable(string name, object value)
         {

@@ -1,7 +1,6 @@
 // Stand-in for Burn, the WiX bundle engine, and its managed host, which run only on Windows. It
 // creates the BA as the host does and runs the engine loop until the BA quits.
 using System.Reflection;
-using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
 namespace Burn
 {
@@ -24,12 +23,10 @@ namespace Burn
             }
             engine.SetVariable("WixBundleSourceProcessPath", Assembly.GetExecutingAssembly().Location);
 
-            // The factory finds the BA through the host section of this program's config file.
-            var command = new Command();
-            engine.Application = new BootstrapperApplicationFactory().Create(engine, ref command);
-            engine.Application.OnStartup();
+            var application = engine.CreateApplication();
+            application.OnStartup();
             int exitCode = engine.Run();
-            engine.Application.OnShutdown();
+            application.OnShutdown();
             return exitCode;
         }
     }

@@ -15,10 +15,7 @@ namespace DorreRel.Tests
 
         private BootstrapperApplication CreateBA()
         {
-            var command = new Command();
-            var ba = new BootstrapperApplicationFactory().Create(engine, ref command);
-            engine.Application = ba;
-            return (BootstrapperApplication)ba;
+            return (BootstrapperApplication)engine.CreateApplication();
         }
 
         private Application CreateApplication()
