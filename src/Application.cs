@@ -121,7 +121,7 @@ namespace DorreRel
                 this.Dispatcher = Dispatcher.CurrentDispatcher;
                 var model = new BootstrapperApplicationModel(this, installDir, ismsiops, isQuiet);
                 var view = new MainView(new MainViewModel(model, isUninstall));
-                this.Handle = new WindowInteropHelper(view).Handle;
+                this.Handle = new WindowInteropHelper(view).EnsureHandle();
                 // Detection results arrive through the engine events. In quiet mode no window is
                 // shown, but the dispatcher still pumps them.
                 Engine.Detect();
