@@ -1,6 +1,5 @@
 using Burn;
 using DorreRel.Models;
-using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Xunit;
 
 namespace DorreRel.Tests
@@ -13,20 +12,15 @@ namespace DorreRel.Tests
     {
         private readonly BurnEngine engine = new BurnEngine();
 
-        private BootstrapperApplication CreateBA()
-        {
-            return (BootstrapperApplication)engine.CreateApplication();
-        }
-
         private Application CreateApplication()
         {
-            return (Application)CreateBA();
+            return (Application)engine.CreateApplication();
         }
 
         [Fact]
         public void TheFactoryCreatesDorreRelsApplication()
         {
-            Assert.IsType<Application>(CreateBA());
+            Assert.IsType<Application>(engine.CreateApplication());
         }
 
         [Fact]
