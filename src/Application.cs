@@ -6,6 +6,7 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using System.Windows.Forms;
 using System.IO;
+using System.Linq;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using DorreRel.Models;
 using DorreRel.Views;
@@ -41,10 +42,10 @@ namespace DorreRel
                     var args = "";
 
                     var prevArgs = "";
-                    // Rebuilds the command line. The value after l or log gets a "_2" suffix so
-                    // each instance keeps its own log, e.g. C:\logs\setup.log becomes
-                    // C:\logs\setup_2.log.
-                    foreach (var arg in Environment.GetCommandLineArgs()) {
+                    // Rebuilds the command line, without the program path that comes first. The
+                    // value after l or log gets a "_2" suffix so each instance keeps its own log,
+                    // e.g. C:\logs\setup.log becomes C:\logs\setup_2.log.
+                    foreach (var arg in Environment.GetCommandLineArgs().Skip(1)) {
                         var newarg = arg;
                         if (prevArgs.Equals("l") || prevArgs.Equals("log")) {
                             newarg = Path.Combine(Path.GetDirectoryName(arg), Path.GetFileNameWithoutExtension(arg) + "_2" + Path.GetExtension(arg));

@@ -78,6 +78,10 @@ namespace DorreRel.ViewModels
 
         protected override ViewModelBase GetBackViewModel(MainViewModel model)
         {
+            // Only a Product package came here through the folder page; others came from the
+            // license page.
+            if (model.CurrentPackageType != PackageType.Product)
+                return LicenseViewModel.GetInstance(model);
             return InstallFolderViewModel.GetInstance(model);
         }
     }

@@ -795,10 +795,11 @@ namespace DorreRel.ViewModels
         }
 
         /// <summary>
-        /// On install or upgrade, every detected related bundle and the product being replaced are
-        /// removed, and the rest are left alone. &amp;&amp; binds tighter than ||, so the
-        /// UninstallingProduct test stands alone. On uninstall, only a product removes its detected
-        /// relations; a patch removes none.
+        /// On install or upgrade, the detected related bundles and the product being replaced are
+        /// removed, and the rest are left alone; a patch removes only the patches it replaces and
+        /// keeps the product it patches. &amp;&amp; binds tighter than ||, so the UninstallingProduct test
+        /// stands alone. On uninstall, only a product removes its detected relations; a patch
+        /// removes none.
         /// </summary>
         public void PlanRelatedBundle(object sender, PlanRelatedBundleEventArgs args)
         {
@@ -807,7 +808,8 @@ namespace DorreRel.ViewModels
                 string uninstProductBundleId = UninstallingProduct == null ? null : UninstallingProduct.BundleId;
                 
                 if (uninstProductBundleId != null && args.BundleId.Equals(uninstProductBundleId) ||
-                    detectedProducts.Exists((Product p) => p.BundleId.Equals(args.BundleId)))
+                    detectedProducts.Exists((Product p) => p.BundleId.Equals(args.BundleId) &&
+                        (CurrentPackageType == PackageType.Product || p.PackageType == PackageType.Patch)))
                 {
                     args.State = RequestState.Absent;
                 }
