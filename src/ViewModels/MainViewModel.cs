@@ -797,9 +797,9 @@ namespace DorreRel.ViewModels
         /// <summary>
         /// On install or upgrade, the detected related bundles and the product being replaced are
         /// removed, and the rest are left alone; a patch removes only the patches it replaces and
-        /// keeps the product it patches. &amp;&amp; binds tighter than ||, so the UninstallingProduct test
-        /// stands alone. On uninstall, only a product removes its detected relations; a patch
-        /// removes none.
+        /// keeps the product it patches. &amp;&amp; binds tighter than ||, so the
+        /// UninstallingProduct test stands alone. On uninstall, only a product removes its detected
+        /// relations; a patch removes none.
         /// </summary>
         public void PlanRelatedBundle(object sender, PlanRelatedBundleEventArgs args)
         {
