@@ -41,19 +41,19 @@ namespace DorreRel
                 try {
                     var args = "";
 
-                    var prevArgs = "";
+                    var prevArg = "";
                     // Rebuilds the command line, without the program path that comes first. The
                     // value after l or log gets a "_2" suffix so each instance keeps its own log,
                     // e.g. C:\logs\setup.log becomes C:\logs\setup_2.log.
                     foreach (var arg in Environment.GetCommandLineArgs().Skip(1)) {
                         var newarg = arg;
-                        if (prevArgs.Equals("l") || prevArgs.Equals("log")) {
+                        if (prevArg.Equals("l") || prevArg.Equals("log")) {
                             newarg = Path.Combine(Path.GetDirectoryName(arg), Path.GetFileNameWithoutExtension(arg) + "_2" + Path.GetExtension(arg));
                         }
-                        prevArgs = arg.Substring(1);
+                        prevArg = arg.Substring(1);
                         // Arguments starting with "burn." are dropped. Values containing spaces
                         // are re-quoted.
-                        args += (prevArgs.StartsWith("burn.") ? "" : (args.Length > 0 ? " " : "") + (newarg.Contains(" ") ? "\"" + newarg + "\"" : newarg));
+                        args += (prevArg.StartsWith("burn.") ? "" : (args.Length > 0 ? " " : "") + (newarg.Contains(" ") ? "\"" + newarg + "\"" : newarg));
                     }
 
                     var processInfo = new ProcessStartInfo
@@ -81,8 +81,8 @@ namespace DorreRel
                 var isUninstall = false;
                 var isQuiet = false;
                 var nextIsInstallDir = false;
-                var installDir = default(string);
-                var ismsiops = true;
+                string installDir = null;
+                var dtIconNeeded = true;
 
                 // The first character is stripped so a switch matches whatever prefix character it
                 // has.
@@ -91,7 +91,7 @@ namespace DorreRel
                         nextIsInstallDir = false;
                         var isValid = true;
                         try {
-                            var fileInfo = new FileInfo(arg);
+                            new FileInfo(arg);
                         }
                         catch (Exception) {
                             isValid = false;
@@ -110,7 +110,7 @@ namespace DorreRel
                         nextIsInstallDir = true;
                     }
                     else if (arg.Substring(1).Equals("nodticon")) {
-                        ismsiops = false;
+                        dtIconNeeded = false;
                     }
                     else if (arg.Substring(1).Equals("quiet")) {
                         isQuiet = true;
@@ -120,7 +120,7 @@ namespace DorreRel
                 // Captured before the model exists so InvokeAction and InvokeShutdown marshal to
                 // this thread.
                 this.Dispatcher = Dispatcher.CurrentDispatcher;
-                var model = new BootstrapperApplicationModel(this, installDir, ismsiops, isQuiet);
+                var model = new BootstrapperApplicationModel(this, installDir, dtIconNeeded, isQuiet);
                 var view = new MainView(new MainViewModel(model, isUninstall));
                 this.Handle = new WindowInteropHelper(view).EnsureHandle();
                 // Detection results arrive through the engine events. In quiet mode no window is
