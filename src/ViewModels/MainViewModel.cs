@@ -265,23 +265,23 @@ namespace DorreRel.ViewModels
         {
             if (UninstallingProduct != null)
             {
-                string dirDel1 = UninstallingProduct.Location;
+                string locationDir = UninstallingProduct.Location;
                 try
                 {
-                    Directory.Delete(dirDel1, true);
+                    Directory.Delete(locationDir, true);
                 }
                 catch (Exception)
                 {
                 }
 
-                string dirDel2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                string dataDir = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 try
                 {
-                    string delDirectory = Path.GetFileName(dirDel1).Equals("") ? 
-                            Path.GetDirectoryName(dirDel1) : dirDel1;
+                    string delDirectory = Path.GetFileName(locationDir).Equals("") ? 
+                            Path.GetDirectoryName(locationDir) : locationDir;
                     string lastDir = Path.GetFileName(Path.GetDirectoryName(delDirectory));
-                    dirDel2 = Path.Combine(Path.Combine(dirDel2, lastDir), Path.GetFileName(delDirectory));
-                    Directory.Delete(dirDel2, true);
+                    dataDir = Path.Combine(Path.Combine(dataDir, lastDir), Path.GetFileName(delDirectory));
+                    Directory.Delete(dataDir, true);
                 }
                 catch (Exception)
                 {
@@ -337,9 +337,9 @@ namespace DorreRel.ViewModels
                 {
                     if (CurrentPackageType == PackageType.Patch)
                     {
-                        Version bundleTargetId = model.GetBundleVersion();
-                        Version pnTag = new Version(model.GetBundleTag());
-                        Version targetVer = new Version(pnTag.Major, pnTag.Minor, bundleTargetId.Build, bundleTargetId.Revision);
+                        Version bundleVersion = model.GetBundleVersion();
+                        Version tagVersion = new Version(model.GetBundleTag());
+                        Version targetVer = new Version(tagVersion.Major, tagVersion.Minor, bundleVersion.Build, bundleVersion.Revision);
                         UpdatePatchTargetVersion(targetVer);
                     }
                     else
