@@ -20,7 +20,7 @@ namespace DorreRel.Utilities {
 
         private static string GetPropertyName<T>(Expression<Func<T>> method) {
             if (method == null) throw new ArgumentNullException("method");
-            var body = (method as LambdaExpression).Body;
+            var body = method.Body;
             MemberExpression mem;
             // When T is object, a value-typed property is wrapped in a Convert node, which is
             // unwrapped here.
