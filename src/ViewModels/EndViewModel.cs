@@ -21,15 +21,14 @@ namespace DorreRel.ViewModels
                 // closing.
                 instance = new EndViewModel(model, exitCode);
             }
-            EndViewModel viewModel = instance;
 
-            viewModel.NextLabel = (message == null) ? "Done" : "Close";
-            viewModel.StatusTitle = (message == null) ? "has Completed" : "was Interrupted";
+            instance.NextLabel = (message == null) ? "Done" : "Close";
+            instance.StatusTitle = (message == null) ? "has Completed" : "was Interrupted";
             // With actionInMsg true, a success reads "Install completed." and a failure with "disk
             // full" reads "Install failed: disk full.". With actionInMsg false, only the message
             // is shown, which is null on success.
-            viewModel.EndDescription = (actionInMsg ? model.CurrentPackageAction + ((message == null) ? " completed" : " failed: " + message) + "." : message);  
-            return viewModel;
+            instance.EndDescription = (actionInMsg ? model.CurrentPackageAction + ((message == null) ? " completed" : " failed: " + message) + "." : message);  
+            return instance;
         }
 
         public string StatusTitle { get => statusTitle; set => statusTitle = value; }
