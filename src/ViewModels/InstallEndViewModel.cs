@@ -42,7 +42,7 @@ namespace DorreRel.ViewModels
             BackCommand = CreateCommand(model, GetBackViewModel);
             // Done always closes the wizard with exit code 0.
             NextCommand = CreateCommand(model, null,
-                delegate { model.Close(0); }
+                delegate { model.Close((int)MainViewModel.ExitType.Success); }
             );
 
             ProductName = model.GetProductName();
