@@ -291,7 +291,7 @@ namespace DorreRel.ViewModels
                         // "\"C:\x\setup.exe\" /uninstall" gives C:\x\setup.exe.
                         int i = uninstallString.IndexOf('"');
                         int j = uninstallString.IndexOf('"', i + 1);
-                        String m = uninstallString.Substring(i + 1, j - i - 1);
+                        String uninstallProgram = uninstallString.Substring(i + 1, j - i - 1);
 
                         // The registered arguments are dropped in favor of these fixed ones.
                         String uninstallParams = "/uninstall /quiet";
@@ -304,7 +304,7 @@ namespace DorreRel.ViewModels
                         {
                             Version = new Version(displayVersion),
                             Name = displayName,
-                            UninstallString = m,
+                            UninstallString = uninstallProgram,
                             UninstallArgs = uninstallParams,
                             BundleId = bundleProviderKey,
                             Location = installLocation,
